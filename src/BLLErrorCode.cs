@@ -1,0 +1,12 @@
+namespace Quariza.UAMS
+{
+    public enum BLLErrorCode
+    {
+        Unexpected = 6000,
+        UserAccountDisabled,
+        MaxNumberOfActiveRegisteredAccountUsersExceeded,
+        BadLicenseFile,
+        DuplicateQuestion,
+        UserAccountNotAuthorized
+    }
+}

@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace Quariza.UAMS.BusinessLogic
+{
+    #region Class InfoCryptor
+
+    internal sealed class InfoCryptor
+    {
+        public string DecryptData(string encryptedBase64Value)
+        {
+            string key;
+            if (OnKeyGen != null)
+            {
+                key = OnKeyGen(1);
+            }
+            else
+            {
+                return "";
+            }
+
+            string result;
+            byte[] encryptedData;
+            byte[] plainBytes;
+            TripleDES tripleDESalg = TripleDES.Create();
+            tripleDESalg.IV = new byte[8];
+            PasswordDeriveBytes pdb = new PasswordDeriveBytes(key, new byte[0]);
+            tripleDESalg.Key = pdb.CryptDeriveKey("RC2", "MD5", 128, new byte[8]);
+            encryptedData = Convert.FromBase64String(encryptedBase64Value);
+
+            CryptoStream cs;
+            MemoryStream ms = new MemoryStream(encryptedBase64Value.Length);
+            cs = new CryptoStream(ms, tripleDESalg.CreateDecryptor(), CryptoStreamMode.Write);
+            cs.Write(encryptedData, 0, encryptedData.Length);
+            cs.FlushFinalBlock();
+            plainBytes = new byte[ms.Length];
+            ms.Position = 0;
+            ms.Read(plainBytes, 0, (int)ms.Length);
+            cs.Close();
+            result = Encoding.UTF8.GetString(plainBytes);
+            return result;
+        }
+
+        public string EncryptData(string data)
+        {
+            string key;
+            if (OnKeyGen != null)
+            {
+                key = OnKeyGen(1);
+            }
+            else
+            {
+                return "";
+            }
+
+            string result;
+            byte[] originalData;
+            byte[] encryptedData;
+            TripleDES tripleDESalg = TripleDES.Create();
+            tripleDESalg.IV = new byte[8];
+            PasswordDeriveBytes pdb = new PasswordDeriveBytes(key, new byte[0]);
+            tripleDESalg.Key = pdb.CryptDeriveKey("RC2", "MD5", 128, new byte[8]);
+            CryptoStream cs;
+            MemoryStream ms = new MemoryStream(data.Length * 2);
+            cs = new CryptoStream(ms, tripleDESalg.CreateEncryptor(), CryptoStreamMode.Write);
+            originalData = Encoding.UTF8.GetBytes(data);
+            cs.Write(originalData, 0, originalData.Length);
+            cs.FlushFinalBlock();
+            encryptedData = new byte[ms.Length];
+            ms.Position = 0;
+            ms.Read(encryptedData, 0, (int)ms.Length);
+            cs.Close();
+            result = Convert.ToBase64String(encryptedData);
+            return result;
+        }
+
+        public delegate string KeyGenDelegate(int seed);
+
+        #region Event Declarations
+        public event KeyGenDelegate OnKeyGen;
+
+        #endregion
+    }
+    #endregion
+}

@@ -1,0 +1,7 @@
+namespace Quariza.UAMS
+{
+    public enum EMailSystemType
+    {
+        MAPI, SMTP
+    }
+}

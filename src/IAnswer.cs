@@ -1,0 +1,10 @@
+namespace Quariza.UAMS
+{
+	public interface IAnswer
+	{
+		string Text { get; set; }
+
+		void Init( string text );
+		void _SetParent( IQuestionAnswer parent );
+	}
+}

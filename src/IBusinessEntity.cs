@@ -1,0 +1,7 @@
+namespace Quariza.UAMS
+{
+	public interface IBusinessEntity
+	{
+		int Id { get; }
+	}
+}

@@ -1,0 +1,8 @@
+namespace Quariza.UAMS
+{
+	public interface IBusinessEntityFactory
+	{
+		int GetNextId();
+		IBusinessEntity Create();
+	}
+}

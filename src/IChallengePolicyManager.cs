@@ -1,0 +1,10 @@
+namespace Quariza.UAMS
+{
+	public interface IChallengePolicyManager :
+		IBusinessEntityFactory
+	{
+
+		void Update( IChallengePolicy challengePolicy );
+		IChallengePolicy GetChallengePolicy();
+	}
+}

@@ -1,0 +1,9 @@
+namespace Quariza.UAMS
+{
+	public interface IEMailListenerSettingsManager :
+		IBusinessEntityFactory
+	{
+		void Update( IEMailListenerSettings EMailListener );
+		IEMailListenerSettings GetEMailListener( EMailSystemType eMailSystem );
+	}
+}

@@ -1,0 +1,10 @@
+namespace Quariza.UAMS
+{
+	public interface ILoggingPolicyManager :
+		IBusinessEntityFactory
+	{
+
+		void Update( ILoggingPolicy loggingPolicy );
+		ILoggingPolicy GetLoggingPolicy();
+	}
+}

@@ -1,0 +1,10 @@
+namespace Quariza.UAMS
+{
+	public interface IPasswordResetUsagePolicyManager :
+		IBusinessEntityFactory
+	{
+
+		void Update( IPasswordResetUsagePolicy passwordResetUsagePolicy );
+		IPasswordResetUsagePolicy GetPasswordResetUsagePolicy();
+	}
+}

@@ -1,0 +1,23 @@
+namespace Quariza.UAMS
+{
+	public enum PersistanceStatus
+	{
+		Invalid,
+		New,
+		Clean,
+		Dirty
+	}
+
+	public interface IPersistable
+	{
+		PersistanceStatus PersistanceStatus { get; }
+
+		void Save();
+		void Remove();
+		void Insert();
+		void Delete();
+		void Update();
+
+		void _SetPersistanceStatus( PersistanceStatus persistanceStatus );
+	}
+}

@@ -1,0 +1,7 @@
+namespace Quariza.UAMS
+{
+	public interface IQuestionGroupsManager
+	{
+		IQuestionGroups GetAllQuestionGroups();
+	}
+}

@@ -1,0 +1,11 @@
+namespace Quariza.UAMS
+{
+	public enum UserAccountEventType
+	{
+		AccountUnlock,
+		PasswordReset,
+		Authenticate,
+		RegisterUserAccount,
+		UpdateUserAccountRegistry
+	}
+}
