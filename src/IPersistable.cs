@@ -5,7 +5,8 @@ namespace Quariza.UAMS
 		Invalid,
 		New,
 		Clean,
-		Dirty
+		Dirty,
+		Old
 	}
 
 	public interface IPersistable

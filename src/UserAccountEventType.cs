@@ -6,6 +6,7 @@ namespace Quariza.UAMS
 		PasswordReset,
 		Authenticate,
 		RegisterUserAccount,
-		UpdateUserAccountRegistry
+		UpdateUserAccountRegistry,
+		Invalid
 	}
 }

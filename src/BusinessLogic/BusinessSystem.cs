@@ -20,7 +20,7 @@ namespace Quariza.UAMS.BusinessLogic
                 sm_InteractionLogger = new InteractionLogger();
 
                 UserAccount userAccount = new UserAccount(configuration);
-                userAccount.RegisterClassSubscriber(sm_InteractionLogger, UserAccountEventType.Invalid);
+                userAccount.RegisterClassSubscriber(sm_InteractionLogger, (int)UserAccountEventType.Invalid);
             }
         }
 
@@ -37,7 +37,7 @@ namespace Quariza.UAMS.BusinessLogic
                     sm_InteractionLogger = new InteractionLogger();
 
                     UserAccount userAccount = new UserAccount(configuration);
-                    userAccount.RegisterClassSubscriber(sm_InteractionLogger, UserAccountEventType.Invalid);
+                    userAccount.RegisterClassSubscriber(sm_InteractionLogger, (int)UserAccountEventType.Invalid);
                 }
             }
         }
@@ -187,7 +187,7 @@ namespace Quariza.UAMS.BusinessLogic
                 try
                 {
                     CreateUserAccountManager();
-                    return m_UserAccountManager.Create();
+                    return (IUserAccount)m_UserAccountManager.Create();
                 }
                 catch (Exception exception)
                 {
@@ -306,7 +306,7 @@ namespace Quariza.UAMS.BusinessLogic
                 try
                 {
                     CreateQuestionAnswerManager();
-                    return m_QuestionAnswerManager.Create();
+                    return (IQuestionAnswer)m_QuestionAnswerManager.Create();
                 }
                 catch (Exception exception)
                 {
@@ -326,7 +326,7 @@ namespace Quariza.UAMS.BusinessLogic
                 try
                 {
                     CreateQuestionManager();
-                    return m_QuestionManager.Create();
+                    return (IQuestion)m_QuestionManager.Create();
                 }
                 catch (Exception exception)
                 {

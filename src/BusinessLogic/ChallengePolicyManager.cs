@@ -2,9 +2,7 @@ using System;
 using System.Data;
 using Quariza.UAMS.DataAccess;
 using Quariza.UAMS;
-using Quariza.Exceptions;
 using Quariza.Utils;
-using Quariza.ErrorCodes;
 
 namespace Quariza.UAMS.BusinessLogic
 {

@@ -1,9 +1,7 @@
 using System;
 using Quariza.UAMS.DataAccess;
 using Quariza.UAMS;
-using Quariza.Exceptions;
 using Quariza.Utils;
-using Quariza.ErrorCodes;
 
 namespace Quariza.UAMS.BusinessLogic
 {

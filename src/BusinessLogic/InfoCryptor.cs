@@ -26,8 +26,7 @@ namespace Quariza.UAMS.BusinessLogic
             byte[] plainBytes;
             TripleDES tripleDESalg = TripleDES.Create();
             tripleDESalg.IV = new byte[8];
-            PasswordDeriveBytes pdb = new PasswordDeriveBytes(key, new byte[0]);
-            tripleDESalg.Key = pdb.CryptDeriveKey("RC2", "MD5", 128, new byte[8]);
+            tripleDESalg.Key = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(key));
             encryptedData = Convert.FromBase64String(encryptedBase64Value);
 
             CryptoStream cs;
@@ -60,8 +59,7 @@ namespace Quariza.UAMS.BusinessLogic
             byte[] encryptedData;
             TripleDES tripleDESalg = TripleDES.Create();
             tripleDESalg.IV = new byte[8];
-            PasswordDeriveBytes pdb = new PasswordDeriveBytes(key, new byte[0]);
-            tripleDESalg.Key = pdb.CryptDeriveKey("RC2", "MD5", 128, new byte[8]);
+            tripleDESalg.Key = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(key));
             CryptoStream cs;
             MemoryStream ms = new MemoryStream(data.Length * 2);
             cs = new CryptoStream(ms, tripleDESalg.CreateEncryptor(), CryptoStreamMode.Write);

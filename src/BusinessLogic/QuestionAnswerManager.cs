@@ -93,7 +93,7 @@ namespace Quariza.UAMS.BusinessLogic
                     parm.Add("Id", new DataManagerParameter(DataManagerParameterType.integer, questionAnswer.Id));
                     parm.Add("UserAccountId", new DataManagerParameter(DataManagerParameterType.integer, questionAnswer.UserAccountId));
                     parm.Add("ChallengeQuestionId", new DataManagerParameter(DataManagerParameterType.integer, questionAnswer.QuestionId));
-                    parm.Add("Text", new DataManagerParameter(DataManagerParameterType.String, answer._GetText()));
+                    parm.Add("Text", new DataManagerParameter(DataManagerParameterType.String, new AnswerSecurity().Encrypt(answer._GetText())));
                     parm.Add("DisplayOrder", new DataManagerParameter(DataManagerParameterType.integer, questionAnswer.Order));
                     parms.Add(parm);
                 }
@@ -119,7 +119,7 @@ namespace Quariza.UAMS.BusinessLogic
                         parm.Add("Id", new DataManagerParameter(DataManagerParameterType.integer, questionAnswer.Id));
                         parm.Add("UserAccountId", new DataManagerParameter(DataManagerParameterType.integer, questionAnswer.UserAccountId));
                         parm.Add("ChallengeQuestionId", new DataManagerParameter(DataManagerParameterType.integer, questionAnswer.QuestionId));
-                        parm.Add("Text", new DataManagerParameter(DataManagerParameterType.String, answer._GetText()));
+                        parm.Add("Text", new DataManagerParameter(DataManagerParameterType.String, new AnswerSecurity().Encrypt(answer._GetText())));
                         parm.Add("DisplayOrder", new DataManagerParameter(DataManagerParameterType.integer, questionAnswer.Order));
                         parms.Add(parm);
                     }

@@ -148,6 +148,7 @@ namespace Quariza.UAMS.BusinessLogic
 
         public void Delete()
         {
+            m_Manager.DeleteAnswersForUserAccount(m_UserAccountId);
         }
 
         public void _SetPersistanceStatus(PersistanceStatus persistanceStatus)

@@ -7,7 +7,6 @@ using System.Runtime.Remoting;
 using Quariza.AccountManagement;
 using Quariza.Utils;
 using Quariza.Utils.Diagnostics;
-using Quariza.Utils.ExceptionHandling;
 using Quariza.UAMS;
 
 namespace Quariza.UAMS.BusinessLogic
@@ -422,7 +421,8 @@ namespace Quariza.UAMS.BusinessLogic
                     }
                     else
                         throw new BusinessLogicLayerException(BLLErrorCode.UserAccountDisabled);
-                    m_LastPasswordResetStatus = PasswordResetStatus.Successful;
+                    if (m_LastPasswordResetStatus != PasswordResetStatus.AccountLocked)
+                        m_LastPasswordResetStatus = PasswordResetStatus.Successful;
                 }
                 catch (AccountManagementException)
                 {

@@ -99,6 +99,7 @@ namespace Quariza.UAMS.BusinessLogic
 
 		public void Delete(int userAccountId)
 		{
+			m_DataManager.Delete(userAccountId);
 		}
 
 		public void Update(IUserAccount userAccount)

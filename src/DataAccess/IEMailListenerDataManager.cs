@@ -1,0 +1,10 @@
+using System.Data;
+
+namespace Quariza.UAMS.DataAccess
+{
+    public interface IEMailListenerDataManager
+    {
+        DataSet GetSettings(string eMailSystem);
+        void UpdateSettings(IDataManagerParameters parameters);
+    }
+}
