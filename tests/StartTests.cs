@@ -1,3 +1,4 @@
+using Quariza.UAMS.BusinessLogic;
 using Xunit;
 
 namespace Quariza.UAMS.Tests
@@ -5,11 +6,17 @@ namespace Quariza.UAMS.Tests
     public class StartTests
     {
         [Fact]
-        public void FindsAnAccountWrittenToTheDatabase()
+        public void TheListenersNamedInTheConfigurationAndTheLoggerHearAnEvent()
         {
             IUserAccount account = TestEnvironment.NewAccount();
-            Assert.NotNull(account);
-            Assert.Equal("User 1", account.FullName);
+            int messages = TestEnvironment.Smtp.Messages.Count;
+            string log = null;
+            string output = TestEnvironment.CaptureConsole(() => log = TestEnvironment.CaptureTrace(account.Unlock));
+
+            Assert.Equal(messages + 1, TestEnvironment.Smtp.Messages.Count);
+            Assert.Contains("Your account was unlocked", TestEnvironment.Smtp.Messages[messages]);
+            Assert.Contains("WORKORDER", output);
+            Assert.Contains("AccountUnlock " + account.DomainName + @"\" + account.UserName + " Successful", log);
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
 using System.Diagnostics;
+using System.Configuration;
 using System.IO;
+using System.Net.Configuration;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
@@ -10,6 +12,7 @@ using Mono.Data.Sqlite;
 using Quariza.AccountManagement;
 using Quariza.UAMS.BusinessLogic;
 using Quariza.Utils;
+using Configuration = Quariza.Utils.Configuration;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -53,6 +56,7 @@ namespace Quariza.UAMS.Tests
             Sql(File.ReadAllText("DataAccess/schema.sql"));
             Sql("INSERT INTO ChallengeQuestion (Id, Text, DisplayOrder, Active) VALUES (1, 'First pet?', 1, 1), (2, 'Home town?', 2, 1), (3, 'Old question?', 3, 0)");
 
+            Configuration = new Configuration(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
             StringBuilder directory = new StringBuilder();
             for (int i = 1; i <= 60; i++)
                 directory.AppendLine(Domain + "|user" + i + "|pw" + i + "|yes|S-1-5-21-1111111111-2222222222-3333333333-" + (1000 + i) + "|User " + i);
@@ -60,12 +64,11 @@ namespace Quariza.UAMS.Tests
             DirectoryService = new AccountManagerController("test-directory.txt");
             IDictionary properties = new Hashtable();
             properties["name"] = "test-host";
-            properties["port"] = 8085;
+            properties["port"] = ((UserAccountConfig)Configuration.GetConfig("UserAccount/AccountManager")).AccountManagerPort;
             ChannelServices.RegisterChannel(new TcpChannel(properties, null, null), false);
             RemotingServices.Marshal(DirectoryService, "AccountManager");
 
-            Smtp = new SmtpRecorder(2525);
-            Configuration = new Configuration(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
+            Smtp = new SmtpRecorder(((SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp")).Network.Port);
             sm_System = new BusinessSystem(Configuration);
         }
 
