@@ -76,7 +76,7 @@ namespace Quariza.UAMS.Tests
     {
         private Exception m_Heard;
 
-        public void OnError(Exception exception)
+        void IExceptionSubscriber.OnError(Exception exception)
         {
             m_Heard = exception;
         }
