@@ -17,11 +17,6 @@ namespace Quariza.UAMS.Tests
             return Business.FindUserAccountByDomainAndName(account.DomainName, account.UserName);
         }
 
-        private static int Count(string sql)
-        {
-            return Convert.ToInt32(TestEnvironment.Sql(sql));
-        }
-
         private static int[] Ids(IUserAccounts accounts)
         {
             return accounts == null ? new int[0] : accounts.Cast<IUserAccount>().Select(a => a.Id).ToArray();
@@ -82,7 +77,7 @@ namespace Quariza.UAMS.Tests
             account.EmailAddress = "unlicensed@example.com";
             BusinessLogicLayerException refusal = Assert.Throws<BusinessLogicLayerException>(() => account.Save());
             Assert.Equal((long)BLLErrorCode.MaxNumberOfActiveRegisteredAccountUsersExceeded, refusal.ErrorCode);
-            Assert.Equal(0, Count("SELECT COUNT(*) FROM UserAccount WHERE UserName = 'unlicensed' OR Id = " + account.Id));
+            Assert.Equal(0, TestEnvironment.Count("SELECT COUNT(*) FROM UserAccount WHERE UserName = 'unlicensed' OR Id = " + account.Id));
 
             IUserAccount existing = TestEnvironment.NewAccount();
             string password = "pw" + existing.UserName.Substring("user".Length);
@@ -104,7 +99,7 @@ namespace Quariza.UAMS.Tests
 
             string log = TestEnvironment.CaptureTrace(account.Save);
 
-            Assert.Equal(1, Count("SELECT COUNT(*) FROM UserAccount WHERE IsActive = 0 AND EmailAddress = '" + address + "' AND Id = " + account.Id));
+            Assert.Equal(1, TestEnvironment.Count("SELECT COUNT(*) FROM UserAccount WHERE IsActive = 0 AND EmailAddress = '" + address + "' AND Id = " + account.Id));
             Assert.Contains("UpdateUserAccountRegistry " + account + " ", log);
             Assert.Contains(TestEnvironment.Smtp.Messages.Skip(messages), m => m.Contains("Your registration changed") && m.Contains(address));
         }
@@ -125,8 +120,8 @@ namespace Quariza.UAMS.Tests
             Assert.True(fresh.IsChallengePolicyValid);
             stale.UpdateRegistrationStatus();
             fresh.UpdateRegistrationStatus();
-            Assert.Equal(0, Count("SELECT COUNT(*) FROM QuestionAnswer WHERE UserAccountId = " + stale.Id));
-            Assert.Equal(2, Count("SELECT COUNT(*) FROM QuestionAnswer WHERE UserAccountId = " + fresh.Id));
+            Assert.Equal(0, TestEnvironment.Count("SELECT COUNT(*) FROM QuestionAnswer WHERE UserAccountId = " + stale.Id));
+            Assert.Equal(2, TestEnvironment.Count("SELECT COUNT(*) FROM QuestionAnswer WHERE UserAccountId = " + fresh.Id));
         }
 
         // Job 14
@@ -139,9 +134,9 @@ namespace Quariza.UAMS.Tests
             Find(account).Remove();
 
             Assert.Null(Find(account));
-            Assert.Equal(0, Count("SELECT COUNT(*) FROM UserAccount WHERE Id = " + account.Id));
-            Assert.Equal(0, Count("SELECT COUNT(*) FROM QuestionAnswer WHERE UserAccountId = " + account.Id));
-            Assert.Equal(0, Count("SELECT COUNT(*) FROM UserAccountHistory WHERE UserAccountId = " + account.Id));
+            Assert.Equal(0, TestEnvironment.Count("SELECT COUNT(*) FROM UserAccount WHERE Id = " + account.Id));
+            Assert.Equal(0, TestEnvironment.Count("SELECT COUNT(*) FROM QuestionAnswer WHERE UserAccountId = " + account.Id));
+            Assert.Equal(0, TestEnvironment.Count("SELECT COUNT(*) FROM UserAccountHistory WHERE UserAccountId = " + account.Id));
         }
     }
 }

@@ -13,11 +13,6 @@ namespace Quariza.UAMS.Tests
             get { return TestEnvironment.Business; }
         }
 
-        private static int Count(string sql)
-        {
-            return Convert.ToInt32(TestEnvironment.Sql(sql));
-        }
-
         private static int[] Ids(IQuestions questions)
         {
             return questions.Cast<IQuestion>().Select(q => q.Id).ToArray();
@@ -41,7 +36,7 @@ namespace Quariza.UAMS.Tests
 
         private static int Failures(IUserAccount account)
         {
-            return Count("SELECT COUNT(*) FROM UserAccountHistory WHERE ActionId = 2 AND ActionResultId = 1 AND UserAccountId = " + account.Id);
+            return TestEnvironment.Count("SELECT COUNT(*) FROM UserAccountHistory WHERE ActionId = 2 AND ActionResultId = 1 AND UserAccountId = " + account.Id);
         }
 
         // Job 5
@@ -103,7 +98,7 @@ namespace Quariza.UAMS.Tests
             Assert.Contains("RegisterUserAccount " + account + " ", log);
             string stored = (string)TestEnvironment.Sql("SELECT Text FROM QuestionAnswer WHERE ChallengeQuestionId = 1 AND UserAccountId = " + account.Id);
             Assert.NotEqual("Rex", stored);
-            Assert.Equal(1, Count("SELECT COUNT(*) FROM UserAccountHistory WHERE ActionId = 4 AND UserAccountId = " + account.Id));
+            Assert.Equal(1, TestEnvironment.Count("SELECT COUNT(*) FROM UserAccountHistory WHERE ActionId = 4 AND UserAccountId = " + account.Id));
             IQuestionAnswers answers = Business.GetQuestionsAndAnswersForUserAccount(account.Id);
             Assert.Equal(new[] { "***", "*****" }, answers.Cast<IQuestionAnswer>().Select(qa => qa.Answer.Text));
 

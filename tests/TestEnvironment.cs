@@ -105,6 +105,11 @@ namespace Quariza.UAMS.Tests
             }
         }
 
+        public static int Count(string sql)
+        {
+            return Convert.ToInt32(Sql(sql));
+        }
+
         /// <summary>What the stand-ins print while the action runs.</summary>
         public static string CaptureConsole(Action action)
         {
