@@ -38,6 +38,21 @@ namespace Quariza.UAMS.Tests
             Assert.Null(Business.FindUserAccountByDomainAndName(TestEnvironment.Domain, "nobody"));
         }
 
+        [Fact]
+        public void ALookupTheDatabaseCannotAnswerThrowsInsteadOfGivingNull()
+        {
+            IUserAccount account = TestEnvironment.NewAccount();
+            TestEnvironment.Sql("ALTER TABLE UserAccount RENAME TO UserAccountAway");
+            try
+            {
+                Assert.Throws<BusinessLogicLayerException>(() => Find(account));
+            }
+            finally
+            {
+                TestEnvironment.Sql("ALTER TABLE UserAccountAway RENAME TO UserAccount");
+            }
+        }
+
         // Job 3
         [Fact]
         public void ListsAndCountsFollowTheAccountRows()

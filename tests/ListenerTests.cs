@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Xml;
 using Quariza.UAMS.BusinessLogic;
 using Quariza.Utils;
 using Xunit;
@@ -67,6 +68,29 @@ namespace Quariza.UAMS.Tests
                 template.Active = true;
                 mapi.Active = true;
             }
+        }
+
+        private static XmlNode Section(string xml)
+        {
+            XmlDocument document = new XmlDocument();
+            document.LoadXml(xml);
+            return document.DocumentElement;
+        }
+
+        [Fact]
+        public void ATemplateSectionWithAnErrorIsRefusedAndAMissingTemplateIsNull()
+        {
+            const string settings = "<GeneralSettings server='localhost' serverUserName='' serverUserPassword='' fromName='F' fromAddress='f@example.com' />";
+            const string template = "<EMailTemplate status='success' active='yes'><Subject>S</Subject><Message>M</Message></EMailTemplate>";
+            Assert.Throws<System.Configuration.ConfigurationErrorsException>(() => new EMailListenerConfig(Section("<SMTP active='yes'>" + settings + "<OnAccountUnlock><EMailTemplate status='success'/></OnAccountUnlock></SMTP>")));
+            Assert.Throws<System.Configuration.ConfigurationErrorsException>(() => new EMailListenerConfig(Section("<SMTP active='yes'>" + settings + "<OnAccountUnlock>" + template + template + "</OnAccountUnlock></SMTP>")));
+            Assert.Throws<System.Configuration.ConfigurationErrorsException>(() => new TrackItListenerConfig(Section("<OnAccountUnlock><WorkOrderTemplate active='yes'><Summary>S</Summary></WorkOrderTemplate></OnAccountUnlock>")));
+
+            EMailListenerConfig smtp = new EMailListenerConfig(Section("<SMTP active='yes'>" + settings + "<OnAccountUnlock>" + template + "</OnAccountUnlock></SMTP>"));
+            Assert.Equal("S", smtp.GetTemplate("SMTP", "OnAccountUnlock", "success").Subject);
+            Assert.Null(smtp.GetTemplate("SMTP", "OnPasswordReset", "success"));
+            Assert.Null(smtp.GetTemplate("MAPI", "OnAccountUnlock", "success"));
+            Assert.Null(new TrackItListenerConfig(Section("<OnAccountUnlock />")).GetTemplate("OnAccountUnlock", "success"));
         }
 
         [Fact]

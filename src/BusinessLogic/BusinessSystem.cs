@@ -175,7 +175,7 @@ namespace Quariza.UAMS.BusinessLogic
                     {
                         tracer.TraceVerbose(exception.Message);
                     }
-                    return null;
+                    throw new BusinessLogicLayerException(BLLErrorCode.Unexpected, exception);
                 }
             }
         }
@@ -540,7 +540,7 @@ namespace Quariza.UAMS.BusinessLogic
                     {
                         tracer.TraceVerbose(exception.Message);
                     }
-                    return null;
+                    throw new BusinessLogicLayerException(BLLErrorCode.Unexpected, exception);
                 }
             }
         }
@@ -560,7 +560,7 @@ namespace Quariza.UAMS.BusinessLogic
                     {
                         tracer.TraceVerbose(exception.Message);
                     }
-                    return null;
+                    throw new BusinessLogicLayerException(BLLErrorCode.Unexpected, exception);
                 }
             }
         }
@@ -580,7 +580,7 @@ namespace Quariza.UAMS.BusinessLogic
                     {
                         tracer.TraceVerbose(exception.Message);
                     }
-                    return null;
+                    throw new BusinessLogicLayerException(BLLErrorCode.Unexpected, exception);
                 }
             }
         }

@@ -84,7 +84,7 @@ namespace Quariza.UAMS.BusinessLogic
             //configuration is not valid.
             catch (Exception exp)
             {
-                string message = exp.Message;
+                throw new System.Configuration.ConfigurationErrorsException(exp.Message, exp, section);
             }
         }
         #endregion
@@ -180,9 +180,9 @@ namespace Quariza.UAMS.BusinessLogic
             {
                 selectedDictionary = m_MAPIUserAccountEvents;
             }
-            ListDictionary eventStatuses = (ListDictionary)selectedDictionary[userAccountEvent];
+            ListDictionary eventStatuses = selectedDictionary == null ? null : (ListDictionary)selectedDictionary[userAccountEvent];
 
-            return (EMailTemplateData)eventStatuses[eventStatus];
+            return eventStatuses == null ? null : (EMailTemplateData)eventStatuses[eventStatus];
         }
         #endregion
     }

@@ -381,11 +381,11 @@ namespace Quariza.UAMS.BusinessLogic
                                     if (!String.IsNullOrEmpty(hours))
                                     {
                                         // Hours go to the first invoice line, and billing is
-                                        // recalculated only on the close path. double.Parse uses
-                                        // the current culture, so 1.5 becomes 1.5 hours there,
+                                        // recalculated only on the close path. The hours are read
+                                        // with the invariant culture, as written in the config file,
                                         // while unparseable text throws and rolls back the whole
                                         // work order.
-                                        wo.Invoice.LineItems[0].Hours = double.Parse(hours);
+                                        wo.Invoice.LineItems[0].Hours = double.Parse(hours, System.Globalization.CultureInfo.InvariantCulture);
                                         workOrderBiz.CalculateBilling(session, wo);
                                     }
 

@@ -59,7 +59,7 @@ namespace Quariza.UAMS.BusinessLogic
             //configuration is not valid.
             catch (Exception exp)
             {
-                string message = exp.Message;
+                throw new System.Configuration.ConfigurationErrorsException(exp.Message, exp, section);
             }
 
         }
@@ -97,7 +97,7 @@ namespace Quariza.UAMS.BusinessLogic
         {
             ListDictionary eventStatuses = (ListDictionary)m_UserAccountEvents[userAccountEvent];
 
-            return (WOTemplate)eventStatuses[eventStatus];
+            return eventStatuses == null ? null : (WOTemplate)eventStatuses[eventStatus];
         }
         #endregion
     }

@@ -111,7 +111,8 @@ namespace Quariza.UAMS.BusinessLogic
 		/// </summary>
         private void StaticInit()
 		{
-			// Initialises the static class data
+			// Initialises the static class data once, also when accounts are constructed concurrently
+			lock (sm_Listeners)
 			if (!sm_Configured)
 			{
 				// Get listeners
