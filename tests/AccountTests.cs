@@ -106,7 +106,6 @@ namespace Quariza.UAMS.Tests
         {
             IUserAccount account = TestEnvironment.NewAccount();
             TestEnvironment.RegisterAnswers(account, "Rex", "Paris");
-            account = Find(account);
             string address = "changed" + account.Id + "@example.com";
             account.EmailAddress = address;
             account.IsActive = false;

@@ -103,6 +103,7 @@ namespace Quariza.UAMS.BusinessLogic
                 {
                     Update();
                 }
+                m_PersistanceStatus = PersistanceStatus.Clean;
             }
         }
 
