@@ -138,6 +138,7 @@ namespace Quariza.UAMS.Tests
 
             BusinessLogicLayerException refusal = Assert.Throws<BusinessLogicLayerException>(() => Answer(account, "Rex", "Paris"));
             Assert.Equal((long)BLLErrorCode.UserAccountDisabled, refusal.ErrorCode);
+            Assert.False(TestEnvironment.NewAccount().Authenticate(AuthenticationType.QuestionAnswer, null));
         }
 
         [Fact]

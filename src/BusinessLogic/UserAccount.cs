@@ -573,7 +573,7 @@ namespace Quariza.UAMS.BusinessLogic
 
 		public bool CheckAnswers()
 		{
-            bool result = true;
+            bool result = m_QuestionAnswers.Count > 0;
             foreach (IQuestionAnswer questionAnswer in m_QuestionAnswers)
             {
                 if (!questionAnswer.CheckAnswer())
