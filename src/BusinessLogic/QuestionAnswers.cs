@@ -35,8 +35,7 @@ namespace Quariza.UAMS.BusinessLogic
         {
             get
             {
-                object obj = List[index];
-                return (IQuestionAnswer)obj;
+                return (IQuestionAnswer)List[index];
             }
         }
 

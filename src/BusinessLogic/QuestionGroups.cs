@@ -14,8 +14,7 @@ namespace Quariza.UAMS.BusinessLogic
 		{
 			get 
             {
-				object obj = List[index];
-				return (IQuestions)obj;
+				return (IQuestions)List[index];
 			}
 		}
 

@@ -21,8 +21,7 @@ namespace Quariza.UAMS.BusinessLogic
 		{
 			get 
             {
-				object obj = List[index];
-				return (IQuestion)obj;
+				return (IQuestion)List[index];
 			}
 		}
 

@@ -21,8 +21,7 @@ namespace Quariza.UAMS.BusinessLogic
 		{
 			get
 			{
-				object obj = List[index];
-				return (IUserAccount)obj;
+				return (IUserAccount)List[index];
 			}
 		}
 	}
