@@ -204,24 +204,24 @@ namespace Quariza.UAMS.BusinessLogic
         {
             using (MethodTracer tracer = new MethodTracer(GetType(), new System.Diagnostics.StackFrame()))
             {
-                int num = 0;
+                int result = 0;
                 try
                 {
                     CreateUserAccountManager();
-                    num = m_UserAccountManager.GetNumberOfRegisteredUserAccounts();
+                    result = m_UserAccountManager.GetNumberOfRegisteredUserAccounts();
                 }
                 catch (Exception exception)
                 {
-                    BusinessLogicLayerException exception2 =
+                    BusinessLogicLayerException newEx =
                         new BusinessLogicLayerException(BLLErrorCode.Unexpected, exception);
                     if (tracer != null)
                     {
-                        tracer.TraceError(exception2);
+                        tracer.TraceError(newEx);
                     }
-                    exception2.FireOnError();
-                    throw exception2;
+                    newEx.FireOnError();
+                    throw newEx;
                 }
-                return num;
+                return result;
             }
         }
 
@@ -229,24 +229,24 @@ namespace Quariza.UAMS.BusinessLogic
         {
             using (MethodTracer tracer = new MethodTracer(GetType(), new System.Diagnostics.StackFrame()))
             {
-                int num = 0;
+                int result = 0;
                 try
                 {
                     CreateUserAccountManager();
-                    num = m_UserAccountManager.GetNumberOfActiveRegisteredUserAccounts();
+                    result = m_UserAccountManager.GetNumberOfActiveRegisteredUserAccounts();
                 }
                 catch (Exception exception)
                 {
-                    BusinessLogicLayerException exception2 =
+                    BusinessLogicLayerException newEx =
                         new BusinessLogicLayerException(BLLErrorCode.Unexpected, exception);
                     if (tracer != null)
                     {
-                        tracer.TraceError(exception2);
+                        tracer.TraceError(newEx);
                     }
-                    exception2.FireOnError();
-                    throw exception2;
+                    newEx.FireOnError();
+                    throw newEx;
                 }
-                return num;
+                return result;
             }
         }
 
@@ -254,24 +254,24 @@ namespace Quariza.UAMS.BusinessLogic
         {
             using (MethodTracer tracer = new MethodTracer(GetType(), new System.Diagnostics.StackFrame()))
             {
-                int num = 0;
+                int result = 0;
                 try
                 {
                     LicenseHelper licenseHelper = new LicenseHelper(m_Configuration);
-                    num = licenseHelper.NumberOfLicenses;
+                    result = licenseHelper.NumberOfLicenses;
                 }
                 catch (Exception exception)
                 {
-                    BusinessLogicLayerException exception2 =
+                    BusinessLogicLayerException newEx =
                         new BusinessLogicLayerException(BLLErrorCode.Unexpected, exception);
                     if (tracer != null)
                     {
-                        tracer.TraceError(exception2);
+                        tracer.TraceError(newEx);
                     }
-                    exception2.FireOnError();
-                    throw exception2;
+                    newEx.FireOnError();
+                    throw newEx;
                 }
-                return num;
+                return result;
             }
         }
 
