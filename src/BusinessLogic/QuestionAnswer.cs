@@ -157,11 +157,11 @@ namespace Quariza.UAMS.BusinessLogic
         public bool CheckAnswer()
         {
             bool retValue = false;
-            IQuestionAnswer answer = m_Manager.Find(m_Id);
+            IQuestionAnswer storedQuestionAnswer = m_Manager.Find(m_Id);
 
-            string val1 = ((Answer)(answer.Answer))._GetText();
-            string val2 = ((Answer)(m_Answer))._GetText();
-            if (string.Compare(val2, val1, true) == 0)
+            string storedText = ((Answer)(storedQuestionAnswer.Answer))._GetText();
+            string givenText = ((Answer)(m_Answer))._GetText();
+            if (string.Compare(givenText, storedText, true) == 0)
             {
                 retValue = true;
             }

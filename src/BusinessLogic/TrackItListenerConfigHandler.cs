@@ -20,9 +20,9 @@ namespace Quariza.UAMS.BusinessLogic
         {
             bool validationResult = TrackItListenerConfig.Validate(section);
 
-            TrackItListenerConfig assetListenerConfig = new TrackItListenerConfig(section);
+            TrackItListenerConfig trackItListenerConfig = new TrackItListenerConfig(section);
 
-            return assetListenerConfig;
+            return trackItListenerConfig;
         }
     }
 }

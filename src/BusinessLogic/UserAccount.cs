@@ -474,20 +474,20 @@ namespace Quariza.UAMS.BusinessLogic
 		private void CheckChallengePolicy()
 		{
             // Get the configuration data
-            UserAccountConfig userAccountCongif = (UserAccountConfig)m_Configuration.GetConfig("UserAccount/ChallengePolicy");
+            UserAccountConfig userAccountConfig = (UserAccountConfig)m_Configuration.GetConfig("UserAccount/ChallengePolicy");
             // Check if this is a limited challenge policy
-            if (userAccountCongif.LimitNumberOfChallenges)
+            if (userAccountConfig.LimitNumberOfChallenges)
             {
                 // Compute threshold date
                 DateTime thresholdDate = DateTime.Now.ToUniversalTime();
-				thresholdDate = thresholdDate.AddSeconds((-1)*userAccountCongif.ChallengeTimeInterval);
+				thresholdDate = thresholdDate.AddSeconds((-1)*userAccountConfig.ChallengeTimeInterval);
 				// Read the number of records in the UserAccountHistoryTable within the last interval
 				int currentChallengeCount = sm_UserAccountHistoryManager.GetHistoryEntryCount(m_Id, 2, 1, thresholdDate);
 				// Check if it is the last time for a failed challenge attempt
-				if (currentChallengeCount + 1 >= userAccountCongif.MaxNumberOfChallenges )
+				if (currentChallengeCount + 1 >= userAccountConfig.MaxNumberOfChallenges )
 				{
                     // Update enable status
-                    DateTime disableUntil = DateTime.Now.ToUniversalTime().AddMinutes(userAccountCongif.ChallengeLockOutPeriod);
+                    DateTime disableUntil = DateTime.Now.ToUniversalTime().AddMinutes(userAccountConfig.ChallengeLockOutPeriod);
                     m_Manager.UpdateEnabled(m_Id, false, disableUntil);
                     // Clean up entries associated to this user account
                     sm_UserAccountHistoryManager.CleanUserAccountHistory(m_Id, 2, 1);
