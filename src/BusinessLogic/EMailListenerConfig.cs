@@ -151,7 +151,7 @@ namespace Quariza.UAMS.BusinessLogic
             {
                 selectedDictionary = m_MAPIUserAccountEvents;
             }
-            if (!selectedDictionary.Contains((object)userAccountEvent))
+            if (!selectedDictionary.Contains(userAccountEvent))
             {
                 ListDictionary eventStatuses = new ListDictionary();
 

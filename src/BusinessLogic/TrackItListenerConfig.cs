@@ -75,7 +75,7 @@ namespace Quariza.UAMS.BusinessLogic
         #region Public Methods
         public void AddTemplate(string userAccountEvent, string eventStatus, WOTemplate template)
         {
-            if (!m_UserAccountEvents.Contains((object)userAccountEvent))
+            if (!m_UserAccountEvents.Contains(userAccountEvent))
             {
                 ListDictionary eventStatuses = new ListDictionary();
 
