@@ -299,7 +299,7 @@ namespace Quariza.UAMS.BusinessLogic
 			get
 			{
 				bool result = true;
-				IUserAccountHistory lastUpdatedChallengePolicyEntry = sm_UserAccountHistoryManager.GetLatestUserAccountHistoryEntry(m_Id,4,0);
+				IUserAccountHistory lastUpdatedChallengePolicyEntry = sm_UserAccountHistoryManager.GetLatestUserAccountHistoryEntry(m_Id, (int)UserAccountEventType.UpdateUserAccountRegistry, (int)UpdateUserAccountRegistryStatus.Successful);
                 UserAccountConfig userAccountConfig = (UserAccountConfig)m_Configuration.GetConfig("UserAccount/ChallengePolicy");
 
 				if ((lastUpdatedChallengePolicyEntry != null) && (lastUpdatedChallengePolicyEntry.ActionDate < userAccountConfig.LastQuestionOptionsUpdateDate))
@@ -326,7 +326,7 @@ namespace Quariza.UAMS.BusinessLogic
                                 {
                                     m_LastAuthenticateStatus = AuthenticateStatus.Successful;
                                     // Clean up entries associated to this user account
-                                    sm_UserAccountHistoryManager.CleanUserAccountHistory(m_Id, 2, 1);
+                                    sm_UserAccountHistoryManager.CleanUserAccountHistory(m_Id, (int)UserAccountEventType.Authenticate, (int)AuthenticateStatus.Failed);
                                 }
                                 else
                                 {
@@ -418,7 +418,7 @@ namespace Quariza.UAMS.BusinessLogic
                         if (bLastTimeToReset)
                             LastTimeToReset();
                         else
-                            sm_UserAccountHistoryManager.RecordUserAccountAction(m_Id, 1, 0, "");
+                            sm_UserAccountHistoryManager.RecordUserAccountAction(m_Id, (int)UserAccountEventType.PasswordReset, (int)PasswordResetStatus.Successful, "");
                     }
                     else
                         throw new BusinessLogicLayerException(BLLErrorCode.UserAccountDisabled);
@@ -482,7 +482,7 @@ namespace Quariza.UAMS.BusinessLogic
                 DateTime thresholdDate = DateTime.Now.ToUniversalTime();
 				thresholdDate = thresholdDate.AddSeconds((-1)*userAccountConfig.ChallengeTimeInterval);
 				// Read the number of records in the UserAccountHistoryTable within the last interval
-				int currentChallengeCount = sm_UserAccountHistoryManager.GetHistoryEntryCount(m_Id, 2, 1, thresholdDate);
+				int currentChallengeCount = sm_UserAccountHistoryManager.GetHistoryEntryCount(m_Id, (int)UserAccountEventType.Authenticate, (int)AuthenticateStatus.Failed, thresholdDate);
 				// Check if it is the last time for a failed challenge attempt
 				if (currentChallengeCount + 1 >= userAccountConfig.MaxNumberOfChallenges )
 				{
@@ -490,12 +490,12 @@ namespace Quariza.UAMS.BusinessLogic
                     DateTime disableUntil = DateTime.Now.ToUniversalTime().AddMinutes(userAccountConfig.ChallengeLockOutPeriod);
                     m_Manager.UpdateEnabled(m_Id, false, disableUntil);
                     // Clean up entries associated to this user account
-                    sm_UserAccountHistoryManager.CleanUserAccountHistory(m_Id, 2, 1);
+                    sm_UserAccountHistoryManager.CleanUserAccountHistory(m_Id, (int)UserAccountEventType.Authenticate, (int)AuthenticateStatus.Failed);
 				}
 				else
 				{
                     // Insert new entry in UserAccountHistory
-                    sm_UserAccountHistoryManager.RecordUserAccountAction(m_Id, 2, 1, "");
+                    sm_UserAccountHistoryManager.RecordUserAccountAction(m_Id, (int)UserAccountEventType.Authenticate, (int)AuthenticateStatus.Failed, "");
 				}
 			}
 		}
@@ -509,7 +509,7 @@ namespace Quariza.UAMS.BusinessLogic
                 DateTime disableUntil = DateTime.Now.ToUniversalTime().AddHours(userAccountConfig.PasswordResetUsageLockOutPeriod);
                 m_Manager.UpdateEnabled(m_Id, false, disableUntil);
                 // Clean up entries associated to this user account
-                sm_UserAccountHistoryManager.CleanUserAccountHistory(m_Id, 1, 0);
+                sm_UserAccountHistoryManager.CleanUserAccountHistory(m_Id, (int)UserAccountEventType.PasswordReset, (int)PasswordResetStatus.Successful);
                 if (methodProfile != null)
                     methodProfile.TraceVerbose("User reached maximun number of allowed password resets. Account was desabled.");
                 m_LastPasswordResetStatus = PasswordResetStatus.AccountLocked;
@@ -528,7 +528,7 @@ namespace Quariza.UAMS.BusinessLogic
                     // Otherwise, compute threshold date
                     DateTime thresholdDate = DateTime.Now.ToUniversalTime().AddHours((-1) * userAccountConfig.PasswordResetUsageTimeInterval);
                     // Read the number of records in the UserAccountHistoryTable within the last interval
-                    int currentResetCount = sm_UserAccountHistoryManager.GetHistoryEntryCount(m_Id, 1, 0, thresholdDate);
+                    int currentResetCount = sm_UserAccountHistoryManager.GetHistoryEntryCount(m_Id, (int)UserAccountEventType.PasswordReset, (int)PasswordResetStatus.Successful, thresholdDate);
                     // Check if user reached his resets usage limit
                     if (currentResetCount + 1 >= userAccountConfig.MaxNumberOfResets)
                         bLastTimeToReset = true;
@@ -648,9 +648,9 @@ namespace Quariza.UAMS.BusinessLogic
                     if (bClearUserAccountHistoryTable && sm_UserAccountHistoryManager != null)
                     {
                         // Clean up old entries associated to this user account
-                        sm_UserAccountHistoryManager.CleanUserAccountHistory(m_Id, 4, 0);
+                        sm_UserAccountHistoryManager.CleanUserAccountHistory(m_Id, (int)UserAccountEventType.UpdateUserAccountRegistry, (int)UpdateUserAccountRegistryStatus.Successful);
                         // Record registration event
-                        sm_UserAccountHistoryManager.RecordUserAccountAction(m_Id, 4, 0, ""); 
+                        sm_UserAccountHistoryManager.RecordUserAccountAction(m_Id, (int)UserAccountEventType.UpdateUserAccountRegistry, (int)UpdateUserAccountRegistryStatus.Successful, ""); 
                     }
                 }
                 catch (BusinessLogicLayerException ex)
