@@ -22,7 +22,6 @@ namespace Quariza.UAMS.Tests
             return accounts == null ? new int[0] : accounts.Cast<IUserAccount>().Select(a => a.Id).ToArray();
         }
 
-        // Job 2
         [Fact]
         public void AnAccountIsFoundWithItsAnswersAndAnUnknownNameGivesNull()
         {
@@ -53,7 +52,6 @@ namespace Quariza.UAMS.Tests
             }
         }
 
-        // Job 3
         [Fact]
         public void ListsAndCountsFollowTheAccountRows()
         {
@@ -79,7 +77,6 @@ namespace Quariza.UAMS.Tests
             Assert.DoesNotContain(activeAccount.Id, inactiveIds);
         }
 
-        // Job 4
         [Fact]
         public void WithoutALicenceNoAccountIsRegisteredAndNoDirectoryAuthenticationPasses()
         {
@@ -100,7 +97,6 @@ namespace Quariza.UAMS.Tests
             Assert.Equal((long)BLLErrorCode.BadLicenseFile, refusal.ErrorCode);
         }
 
-        // Job 12
         [Fact]
         public void AChangedAccountIsStoredAndTheRegistryUpdateIsAnnounced()
         {
@@ -118,7 +114,6 @@ namespace Quariza.UAMS.Tests
             Assert.Contains(TestEnvironment.Smtp.Messages.Skip(messages), m => m.Contains("Your registration changed") && m.Contains(address));
         }
 
-        // Job 13
         [Fact]
         public void AnswersRegisteredBeforeTheQuestionOptionsChangedAreDeleted()
         {
@@ -138,7 +133,6 @@ namespace Quariza.UAMS.Tests
             Assert.Equal(2, TestEnvironment.Count("SELECT COUNT(*) FROM QuestionAnswer WHERE UserAccountId = " + fresh.Id));
         }
 
-        // Job 14
         [Fact]
         public void ARemovedAccountLeavesNoRowAnswersOrHistory()
         {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Quariza.UAMS.Tests
 {
-    /// <summary>Jobs 15, 16 and 17: the e-mail and Track-It listeners and the interaction logger.</summary>
+    /// <summary>The e-mail and Track-It listeners and the interaction logger.</summary>
     public class ListenerTests
     {
         /// <summary>A fresh account whose SID the help desk lacks (user1's and user2's it knows).</summary>

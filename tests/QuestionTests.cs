@@ -39,7 +39,6 @@ namespace Quariza.UAMS.Tests
             return TestEnvironment.Count("SELECT COUNT(*) FROM UserAccountHistory WHERE ActionId = 2 AND ActionResultId = 1 AND UserAccountId = " + account.Id);
         }
 
-        // Job 5
         [Fact]
         public void QuestionsAreListedCreatedFoundAndChanged()
         {
@@ -71,7 +70,7 @@ namespace Quariza.UAMS.Tests
             Assert.False(found.Active);
         }
 
-        // Job 6, and only active questions are offered
+        // Only active questions are offered
         [Fact]
         public void GroupsOfferEveryActiveQuestionOrOneFixedQuestionEach()
         {
@@ -88,7 +87,7 @@ namespace Quariza.UAMS.Tests
             Assert.Equal(new[] { new[] { active[0] }, new[] { active[1] } }, groups.Cast<IQuestions>().Select(Ids));
         }
 
-        // Job 7, and a question twice is refused
+        // A question twice is refused
         [Fact]
         public void RegisteredAnswersAreStoredEncryptedRecordedAnnouncedAndReadBackMasked()
         {
@@ -116,7 +115,6 @@ namespace Quariza.UAMS.Tests
             Assert.Equal((long)BLLErrorCode.DuplicateQuestion, refusal.ErrorCode);
         }
 
-        // Job 8
         [Fact]
         public void RightAnswersInAnyCaseAuthenticateAndTheThirdFailureDisablesTheAccount()
         {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Quariza.UAMS.Tests
 {
-    /// <summary>Jobs 9, 10 and 11: what the accounts ask of the account management service.</summary>
+    /// <summary>What the accounts ask of the account management service.</summary>
     public class ServiceTests
     {
         /// <summary>An account row for a user the directory lacks.</summary>
