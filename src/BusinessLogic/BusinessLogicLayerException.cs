@@ -54,10 +54,7 @@ namespace Quariza.UAMS.BusinessLogic
 
         public override string ToString()
         {
-            string stringRepresentation = "";
-            stringRepresentation += base.ToString();
-
-            return stringRepresentation;
+            return base.ToString();
         }
 
         public void FireOnError()

@@ -21,7 +21,6 @@ namespace Quariza.UAMS.BusinessLogic
                 return "";
             }
 
-            string result;
             byte[] encryptedData;
             byte[] plainBytes;
             TripleDES tripleDESalg = TripleDES.Create();
@@ -38,8 +37,7 @@ namespace Quariza.UAMS.BusinessLogic
             ms.Position = 0;
             ms.Read(plainBytes, 0, (int)ms.Length);
             cs.Close();
-            result = Encoding.UTF8.GetString(plainBytes);
-            return result;
+            return Encoding.UTF8.GetString(plainBytes);
         }
 
         public string EncryptData(string data)
@@ -54,7 +52,6 @@ namespace Quariza.UAMS.BusinessLogic
                 return "";
             }
 
-            string result;
             byte[] originalData;
             byte[] encryptedData;
             TripleDES tripleDESalg = TripleDES.Create();
@@ -70,8 +67,7 @@ namespace Quariza.UAMS.BusinessLogic
             ms.Position = 0;
             ms.Read(encryptedData, 0, (int)ms.Length);
             cs.Close();
-            result = Convert.ToBase64String(encryptedData);
-            return result;
+            return Convert.ToBase64String(encryptedData);
         }
 
         public delegate string KeyGenDelegate(int seed);
